@@ -1,0 +1,7 @@
+public class DoorWithExit : Door
+{
+    public override void OnCubeCome()
+    {
+        GameManager.instance.MazeSolved();
+    }
+}
