@@ -56,10 +56,11 @@ public abstract class GameTest : IDisposable
             scene.Swipe(d);
     }
 
-    protected void Discharge()
+    // The last unit of energy is spent on the next cell.
+    protected void Discharge(char direction)
     {
-        scene.cube.charge = 3;
-        Swipes("n");
+        scene.cube.charge = 1;
+        scene.Swipe(direction);
     }
 
     protected Text Label(string name)
