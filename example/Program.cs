@@ -25,7 +25,7 @@ public static class Program
             if (w[0] == "quit")
                 break;
             if (!Run(scene, w))
-                Console.WriteLine("? " + line.Trim() + " -- " + Help + "; buttons: " + string.Join(", ", Scene.Buttons));
+                Console.WriteLine("? unknown command or bad argument: " + line.Trim());
             Console.WriteLine(scene.State());
         }
     }

@@ -28,10 +28,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Set(D.i, key, value);
         public static void SetFloat(string key, float value) => Set(D.f, key, value);
         public static void SetString(string key, string value) => Set(D.s, key, value);
-        public static bool HasKey(string key) => D.i.ContainsKey(key) || D.f.ContainsKey(key) || D.s.ContainsKey(key);
-        public static void DeleteKey(string key) { Remove(key); Save(); }
-        public static void DeleteAll() { d = new Data(); Save(); }
-        public static void Save() => File.WriteAllText(path, JsonSerializer.Serialize(D, opts));
+        static void Save() => File.WriteAllText(path, JsonSerializer.Serialize(D, opts));
         static void Remove(string key) { D.i.Remove(key); D.f.Remove(key); D.s.Remove(key); }
         static void Set<T>(Dictionary<string, T> m, string key, T value) { Remove(key); m[key] = value; Save(); }
     }
@@ -41,7 +38,6 @@ namespace UnityEngine
         static readonly JsonSerializerOptions opts = new JsonSerializerOptions { IncludeFields = true };
         public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest { asset = Load(path, type) };
 
@@ -60,19 +56,10 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).Select(Path.GetFileNameWithoutExtension).Distinct().OrderBy(x => x, StringComparer.Ordinal)
-                .Select(n => Load<T>(Path.Combine(path, n))).Where(o => o != null).ToArray();
-        }
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
     }
 

@@ -27,17 +27,13 @@ namespace UnityEngine
         void Add(string p, float length, Vector3 move, bool moves, string[] events) =>
             clips.Add(new Clip { name = p, hash = StringToHash(p), length = length, move = move, moves = moves, events = events });
 
-        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id)
         {
             Console.Out.WriteLine("[anim " + gameObject.name + "] " + (names.TryGetValue(id, out var n) ? n : id.ToString()));
             Begin(id);
         }
-        public void ResetTrigger(string name) { }
         public void ResetTrigger(int id) { }
-        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) { bools[id] = value; if (value) Begin(id); }
-        public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => bools.TryGetValue(id, out var v) && v;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(playing.Count == 0 ? "idle" : playing[0].clip.name);
 
@@ -111,7 +107,6 @@ namespace UnityEngine
         public Material(string name) { this.name = name; }
         public Material(Material source) { name = source.name; color = source.color; floats = new Dictionary<string, float>(source.floats); }
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0;
     }
 
     public class TextMesh : Component
