@@ -273,7 +273,7 @@ public class CubeControlSmooth : CubeControl
 		private IEnumerator ApplyFinishMoveValues ()
 		{
 				finishAnimCoroutineIsRunning = true;
-				while (swipePower > 0) {
+				while (swipePower > 0 && isMoving) {
 						swipeFinished = true;
 						Move (MazeDirection.North);
 						yield return new WaitForFixedUpdate ();

@@ -24,7 +24,7 @@ public class CubeControlWithAnimation : CubeControl
 		dragDistance = Screen.height * 10 / 100;
 	}
 
-	void FixedUpdate ()
+	void Update ()
 	{
 
 		if (GameManager.instance.IsGameRunning ()) {

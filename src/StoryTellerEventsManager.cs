@@ -113,6 +113,7 @@ public class StoryTellerEventsManager : MonoBehaviour
             states.FirstBattery = true;
             states.FirstCrumbsIncreaser = true;
             states.FirstIlluminator = true;
+            states.FirstBooster = true;
         }
     }
 
@@ -233,6 +234,14 @@ public class StoryTellerEventsManager : MonoBehaviour
         gameManager.cube.GameOverEvent -= OnGameOver;
         cubeControl.CubeMoveEvent -= OnCubeMove;
         TimerExecuteEvent -= OnTimerExecute;
+    }
+
+    private void OnDestroy()
+    {
+        gameManager.CrumbsEncreaserEvent -= OnCrumbsEncreaserPickedUp;
+        gameManager.cube.IlluminatorPickedUpEvent -= OnIlluminatorPickedUp;
+        gameManager.cube.BoosterPickUpEvent -= OnBoosterPickUp;
+        ColorManager.instance.BatteryPickedUpEvent -= OnBatteryPickedUp;
     }
 
     private class StoryTellerStates
