@@ -231,14 +231,17 @@ public class Scene
         Engine.Frame();
     }
 
-    // A diagonal drag as the game reads it: north up-right, east down-right, south down-left, west up-left.
-    public void Swipe(char direction)
+    // A diagonal drag as the game reads it: north up-right, east down-right, south down-left, west up-left;
+    // held still for holdFrames frames before it is released.
+    public void Swipe(char direction, int holdFrames = 0)
     {
         var d = new Vector2("ne".IndexOf(direction) >= 0 ? 1 : -1, "nw".IndexOf(direction) >= 0 ? 1 : -1);
         var start = new Vector2(Screen.width / 2, Screen.height / 2);
         Touch(start, TouchPhase.Began);
         for (int i = 1; i <= 4; i++)
             Touch(start + d * (60 * i), TouchPhase.Moved);
+        for (int i = 0; i < holdFrames; i++)
+            Touch(start + d * 240, TouchPhase.Stationary);
         Touch(start + d * 240, TouchPhase.Ended);
         Settle();
     }

@@ -1,5 +1,4 @@
 // Jobs 3 to 9: moving by swipe with either controller, doors by colour, battery, booster, illuminator, crumbs increaser.
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -19,14 +18,7 @@ public class PlayTests : GameTest
         Assert.Equal(57, scene.cube.charge);
         Assert.Equal(new Vector3(0, 0, 3), scene.cube.transform.position);
         // A drag south held until the cube rests against the wall, then released: the cube stays.
-        var at = new Vector2(Screen.width / 2, Screen.height / 2);
-        for (int i = 0; i <= 80; i++)
-        {
-            Input.SetTouches(new Touch { position = at - new Vector2(60, 60) * Math.Min(i, 4), phase = i == 0 ? TouchPhase.Began : i <= 4 ? TouchPhase.Moved : TouchPhase.Stationary });
-            Engine.Frame();
-        }
-        Input.SetTouches(new Touch { position = at - new Vector2(240, 240), phase = TouchPhase.Ended });
-        scene.Settle();
+        scene.Swipe('s', 76);
         AssertCell(1, 1);
         Swipes("ne");
         AssertCell(3, 2);
