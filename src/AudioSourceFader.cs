@@ -9,7 +9,7 @@ public class AudioSourceFader : MonoBehaviour
 
 	void Start ()
 	{
-		SceneDirector.instance.StartMenuAppearEvent += OnStarMenuAppear;
+		SceneDirector.instance.StartMenuAppearEvent += OnStartMenuAppear;
 		StartCoroutine (LoadMusic ());
 	}
     IEnumerator LoadMusic()
@@ -22,10 +22,10 @@ public class AudioSourceFader : MonoBehaviour
 
 	void OnDisable ()
 	{
-		SceneDirector.instance.StartMenuAppearEvent -= OnStarMenuAppear;
+		SceneDirector.instance.StartMenuAppearEvent -= OnStartMenuAppear;
 	}
 
-	void OnStarMenuAppear ()
+	void OnStartMenuAppear ()
 	{
 	}
 

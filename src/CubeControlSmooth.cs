@@ -26,7 +26,7 @@ public class CubeControlSmooth : CubeControl
 		private Coroutine finishMoveCoroutine;
 		private bool finishAnimCoroutineIsRunning = false;
 		private float swipeMagnitude = 1f;
-		private float swipePowerMulp = 0.002f;
+		private float swipePowerMultiplier = 0.002f;
 		private float swipeStartTime = 0;
 
 		public AnimationCurve XZMove = AnimationCurve.Linear (0, 0, 1, 1);

@@ -21,8 +21,8 @@ public class GameManager : MonoBehaviour
     public event MazeDataLoadDelegate MazeDataLoadEvent;
     public delegate void MazeRestartDelegate();
     public event MazeRestartDelegate MazeRestartEvent;
-    public delegate void CrumbsEncreaserDelegate();
-    public event CrumbsEncreaserDelegate CrumbsEncreaserEvent;
+    public delegate void CrumbsIncreaserDelegate();
+    public event CrumbsIncreaserDelegate CrumbsIncreaserEvent;
 
     void Awake()
     {
@@ -38,7 +38,7 @@ public class GameManager : MonoBehaviour
 
     void Start()
     {
-        cube.crumbs.startLifetime = PlayerPrefs.GetFloat(PrefsTags.CRUMBS_LENTH, cube.crumbs.startLifetime);
+        cube.crumbs.startLifetime = PlayerPrefs.GetFloat(PrefsTags.CRUMBS_LENGTH, cube.crumbs.startLifetime);
         cube.GameOverEvent += UIManager.instance.HideGetLantern;
     }
 
@@ -109,7 +109,7 @@ public class GameManager : MonoBehaviour
     public void PickUpCrumbsIncreaser()
     {
         cube.crumbs.startLifetime += crumbsIncrease;
-        PlayerPrefs.SetFloat(PrefsTags.CRUMBS_LENTH, cube.crumbs.startLifetime);
-        if (CrumbsEncreaserEvent != null) CrumbsEncreaserEvent();
+        PlayerPrefs.SetFloat(PrefsTags.CRUMBS_LENGTH, cube.crumbs.startLifetime);
+        if (CrumbsIncreaserEvent != null) CrumbsIncreaserEvent();
     }
 }

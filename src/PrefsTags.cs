@@ -15,14 +15,14 @@ public static class PrefsTags
 
     public static string SAVED_SHARE_DATA = "Saved share data";
 
-    public static string FIRST_CUBE_ALREADY_REPAINED = "Cube already repained";
+    public static string FIRST_CUBE_ALREADY_REPAINTED = "Cube already repained";
     public static string FIRST_CUBE_WRONG_COLOR = "Cube wrong color";
 
     public static string FIRST_BATTERY= "first battery";
     public static string FIRST_ILLUMINATOR = "first illuminator";
     public static string FIRST_CRUMBS_INCREASER = "first crumbs increaser";
-    public static string ILLUMITNATOR_COUNT = "Illuminator count";
-    public static string CRUMBS_LENTH = "crumbs lenth";
+    public static string ILLUMINATOR_COUNT = "Illuminator count";
+    public static string CRUMBS_LENGTH = "crumbs lenth";
 
     public static string FIRST_BOOSTER = "first booster";
 }

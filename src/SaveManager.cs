@@ -19,7 +19,7 @@ public class SaveManager
 
     public int IlluminatorCount
     {
-        get { return PlayerPrefs.GetInt(PrefsTags.ILLUMITNATOR_COUNT, 0); }
-        set { PlayerPrefs.SetInt(PrefsTags.ILLUMITNATOR_COUNT, value); }
+        get { return PlayerPrefs.GetInt(PrefsTags.ILLUMINATOR_COUNT, 0); }
+        set { PlayerPrefs.SetInt(PrefsTags.ILLUMINATOR_COUNT, value); }
     }
 }

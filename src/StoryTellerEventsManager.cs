@@ -31,7 +31,7 @@ public class StoryTellerEventsManager : MonoBehaviour
         gameManager.LevelLoadedEvent += OnLevelLoaded;
         gameManager.cube.GameOverEvent += OnGameOver;
         TimerExecuteEvent += OnTimerExecute;
-        gameManager.CrumbsEncreaserEvent += OnCrumbsEncreaserPickedUp;
+        gameManager.CrumbsIncreaserEvent += OnCrumbsIncreaserPickedUp;
         gameManager.cube.IlluminatorPickedUpEvent += OnIlluminatorPickedUp;
         gameManager.cube.BoosterPickUpEvent += OnBoosterPickUp;
         ColorManager.instance.BatteryPickedUpEvent += OnBatteryPickedUp;
@@ -75,7 +75,7 @@ public class StoryTellerEventsManager : MonoBehaviour
         }
     }
 
-    private void OnCrumbsEncreaserPickedUp()
+    private void OnCrumbsIncreaserPickedUp()
     {
         if (states.FirstCrumbsIncreaser)
         {
@@ -105,7 +105,7 @@ public class StoryTellerEventsManager : MonoBehaviour
     {
         if (StoryTellerSavesReset)
         {
-            states.FirstAlreadyRepained = true;
+            states.FirstAlreadyRepainted = true;
             states.FirstDeath = false;
             states.FirstStart = true;
             states.FirstStartSecondLevel = true;
@@ -205,12 +205,12 @@ public class StoryTellerEventsManager : MonoBehaviour
         switch (state)
         {
             case DoorStateEnum.RightColor:
-                if (states.FirstAlreadyRepained == true && GameManager.instance.LevelNumber > 0)
+                if (states.FirstAlreadyRepainted == true && GameManager.instance.LevelNumber > 0)
                 {
                     UIManager.instance.InitNarrator();
                     UIManager.instance.AddNarratorSay(SmartLocalization.LanguageManager.Instance.GetTextValue("DoorRightColor"));
                     UIManager.instance.StartNarration();
-                    states.FirstAlreadyRepained = false;
+                    states.FirstAlreadyRepainted = false;
                 }
                 break;
 
@@ -238,7 +238,7 @@ public class StoryTellerEventsManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        gameManager.CrumbsEncreaserEvent -= OnCrumbsEncreaserPickedUp;
+        gameManager.CrumbsIncreaserEvent -= OnCrumbsIncreaserPickedUp;
         gameManager.cube.IlluminatorPickedUpEvent -= OnIlluminatorPickedUp;
         gameManager.cube.BoosterPickUpEvent -= OnBoosterPickUp;
         ColorManager.instance.BatteryPickedUpEvent -= OnBatteryPickedUp;
@@ -282,15 +282,15 @@ public class StoryTellerEventsManager : MonoBehaviour
             }
         }
 
-        public bool FirstAlreadyRepained
+        public bool FirstAlreadyRepainted
         {
             get
             {
-                return PlayerPrefs.GetInt(PrefsTags.FIRST_CUBE_ALREADY_REPAINED, 1) == 1 ? true : false;
+                return PlayerPrefs.GetInt(PrefsTags.FIRST_CUBE_ALREADY_REPAINTED, 1) == 1 ? true : false;
             }
             set
             {
-                SetValue<bool>(value, PrefsTags.FIRST_CUBE_ALREADY_REPAINED);
+                SetValue<bool>(value, PrefsTags.FIRST_CUBE_ALREADY_REPAINTED);
             }
         }
 

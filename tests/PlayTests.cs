@@ -101,7 +101,7 @@ public class PlayTests : GameTest
         float before = scene.cube.crumbs.startLifetime;
         Swipes("neen");
         Assert.Equal(before + scene.game.crumbsIncrease, scene.cube.crumbs.startLifetime);
-        Assert.Equal(scene.cube.crumbs.startLifetime, PlayerPrefs.GetFloat(PrefsTags.CRUMBS_LENTH));
+        Assert.Equal(scene.cube.crumbs.startLifetime, PlayerPrefs.GetFloat(PrefsTags.CRUMBS_LENGTH));
         Assert.Contains(Line("CrumbsEncreaserPickedUp1"), Printed);
     }
 }
