@@ -19,7 +19,7 @@ public class CameraController : MonoBehaviour
 	public Transform target;
 	public Vector3 offset;
 	[Header("Following speed")]
-	private float whenChangeLevel = 3;
+	private float changeLevelSpeed = 3;
 	public CameraStateEnum cameraState = CameraStateEnum.None;
 
 	public FlightToDoor FlightToDoorParams;
@@ -75,7 +75,7 @@ public class CameraController : MonoBehaviour
 		switch (state)
 		{
 			case CameraStateEnum.ChangeLevel:
-				transform.position = Vector3.Lerp(transform.position, target.position + offset, Time.deltaTime * whenChangeLevel);
+				transform.position = Vector3.Lerp(transform.position, target.position + offset, Time.deltaTime * changeLevelSpeed);
 				break;
 			case CameraStateEnum.FlightToExit:
 				FlightToDoorParams.LocalSpeed += Time.deltaTime * FlightToDoorParams.SmoothSpeed;

@@ -206,14 +206,14 @@ public class CubeControlSmooth : CubeControl
 		private void ApplyMoveValues (float swipe)
 		{
 
-				float plin = swipeFinished ? 1 : (Time.time - swipeStartTime);
-				plin = isDummy ? 1 : plin;
+				float swipeTime = swipeFinished ? 1 : (Time.time - swipeStartTime);
+				swipeTime = isDummy ? 1 : swipeTime;
 
 				if (IsBoosted) {
 						swipe *= boosterPower;
 				}
 
-				swipePower += (swipe / swipeMagnitude) / (10 * plin);
+				swipePower += (swipe / swipeMagnitude) / (10 * swipeTime);
 				if (logs) {
 						Debug.Log ("swipe = " + swipe + ", swipePower = " + swipePower);
 				}

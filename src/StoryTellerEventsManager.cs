@@ -117,10 +117,9 @@ public class StoryTellerEventsManager : MonoBehaviour
         }
     }
 
-    private StoryTellerStates SetStoryTellerStates()
+    private StoryTellerStates CreateStoryTellerStates()
     {
-        StoryTellerStates b = new StoryTellerStates();
-        return b;
+        return new StoryTellerStates();
     }
 
     private void OnGameOver()

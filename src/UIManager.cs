@@ -178,38 +178,38 @@ public class UIManager : MonoBehaviour
         adsPresent = UnityAdsManager.Instance.IsAdReadyToShow();
         // True when no share was recorded today, so the share offer is available once per local
         // day.
-        bool shareIsOnSign = !SavedShareDate.Equals(TheDate);
-        float cellX = -150;
-        float shareY = -200;
-        float adsX = 200;
+        bool shareAvailable = !SavedShareDate.Equals(TheDate);
+        float dialogY = -150;
+        float adsButtonX = -200;
+        float shareButtonX = 200;
 
         // Neither offer: hide the title and move the dialog to y 0.
-        if (!shareIsOnSign && !adsPresent)
+        if (!shareAvailable && !adsPresent)
         {
-            cellX = 0;
+            dialogY = 0;
             isTitleVisible = false;
         }
-        else if (shareIsOnSign && !adsPresent || !shareIsOnSign && adsPresent)
+        else if (shareAvailable && !adsPresent || !shareAvailable && adsPresent)
         {
-            if (shareIsOnSign)
+            if (shareAvailable)
             {
-                adsX = 0;
+                shareButtonX = 0;
             }
             if (adsPresent)
             {
-                shareY = 0;
+                adsButtonX = 0;
             }
         }
 
         RechargeTitle.SetActive(isTitleVisible);
         AdsButton.gameObject.SetActive(adsPresent);
-        ShareButton.gameObject.SetActive(shareIsOnSign);
+        ShareButton.gameObject.SetActive(shareAvailable);
 
         // Passing 9999 leaves that axis untouched, so the dialog changes only y and the buttons
         // change only x.
-        ChangePosition(LooseDialog, 9999, cellX);
-        ChangePosition(ShareButton, adsX, 9999);
-        ChangePosition(AdsButton, shareY, 9999);
+        ChangePosition(LooseDialog, 9999, dialogY);
+        ChangePosition(ShareButton, shareButtonX, 9999);
+        ChangePosition(AdsButton, adsButtonX, 9999);
 
         // Clearing a still-pending out trigger keeps it from closing the dialog right after it
         // opens.
