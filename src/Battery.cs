@@ -16,14 +16,12 @@ public class Battery : MonoBehaviour, IMazeCell
 
     public bool AskToMoveHere()
     {
-        bool openableDoor = true;
-        return openableDoor;
+        return true;
     }
 
     public bool CanMoveHere()
     {
-        bool openableDoor = true;
-        return openableDoor;
+        return true;
     }
 
     public void OnCubeCome()

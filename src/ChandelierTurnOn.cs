@@ -33,7 +33,7 @@ public class ChandelierTurnOn : MonoBehaviour
 
                 if (t.phase == TouchPhase.Ended)
                 {
-                    secondPressPos = new Vector2(t.position.x, t.position.y);
+                    secondPressPos = t.position;
 
 
                     if (Time.time < doubleTapTime + 0.3f)

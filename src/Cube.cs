@@ -94,7 +94,7 @@ public class Cube : MonoBehaviour {
 				float lightIntensity = lightTransition.Evaluate(charge);
 				cubeLight.intensity = lightIntensity;
 				chandelier.ChangeIntensity(lightIntensity);
-				material.SetFloat("_Charge", lightIntensity / 4);
+				material.SetFloat("_Charge", lightIntensity / lightMaxIntensity);
 			}
 		}
 		UpdateChargeBar ();

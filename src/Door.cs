@@ -31,14 +31,12 @@ public class Door : MonoBehaviour, IMazeCell
                 SoundManager.instance.PlaySingle(AudioClipSfxEnum.DoorOpen);
             }
         }
-        bool openableDoor = isOpened;
-        return openableDoor;
+        return isOpened;
     }
 
     public bool CanMoveHere()
     {
-        bool openableDoor = openable;
-        return openableDoor;
+        return openable;
     }
 
     public virtual void OnCubeCome()

@@ -28,12 +28,7 @@ public struct IntVector2
 
     public static IntVector2 operator -(IntVector2 a, IntVector2 b)
     {
-        var c = new IntVector2
-        {
-            x = a.x - b.x,
-            z = a.z - b.z
-        };
-        return c;
+        return new IntVector2(a.x - b.x, a.z - b.z);
     }
 
     public static IntVector2 operator *(IntVector2 a, int b)

@@ -24,7 +24,7 @@ public class MazeGenerator : MonoBehaviour {
 			else
 				DestroyImmediate(currentMaze.gameObject);
 		}
-			currentMaze = Instantiate(mazePrefab) as Maze;
+			currentMaze = Instantiate(mazePrefab);
 			currentMaze.size = size;
 			currentMaze.colorManager = colorManager;
 			currentMaze.Generate();
@@ -47,7 +47,7 @@ public class MazeGenerator : MonoBehaviour {
 			else
 				Destroy(currentMaze.gameObject);
 		}
-			currentMaze = Instantiate(mazePrefab) as Maze;
+			currentMaze = Instantiate(mazePrefab);
 			currentMaze.mazeGenerator = this;
 			currentMaze.size = data.size;
 			currentMaze.colorManager = colorManager;
