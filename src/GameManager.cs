@@ -59,9 +59,15 @@ public class GameManager : MonoBehaviour
 
     private void LoadLevel()
     {
-        mazeGenerator.data = Resources.Load<MazeData>("Levels/Level" + (LevelNumber + 1));
+        mazeGenerator.data = LevelData(LevelNumber);
         mazeGenerator.LoadMaze();
         if (MazeDataLoadEvent != null) MazeDataLoadEvent(mazeGenerator.data, currentMaze, LevelNumber);
+    }
+
+    // Level files are numbered from 1, level numbers from 0.
+    private MazeData LevelData(int levelNumber)
+    {
+        return Resources.Load<MazeData>("Levels/Level" + (levelNumber + 1));
     }
 
     public void StartGame()
@@ -79,7 +85,7 @@ public class GameManager : MonoBehaviour
     {
         running = false;
         UIManager.instance.HideGetLantern();
-        if (Resources.Load<MazeData>("Levels/Level" + (LevelNumber + 2)) != null)
+        if (LevelData(LevelNumber + 1) != null)
         {
             PlayerPrefs.SetInt(PrefsTags.SAVED_LEVEL, LevelNumber + 1);
             PlayerPrefs.SetInt(PrefsTags.SAVED_COLOR, (int)cube.color);
